@@ -11,7 +11,8 @@ namespace Calnoren.Process.DataBase
 {
     /// <summary>
     /// Each instance checks the schema on construction, so every new context pays for the
-    /// EnsureCreated and pending-migration round trips before its first query.
+    /// EnsureCreated (when the assembly holds no migrations) and pending-migration round trips
+    /// before its first query.
     /// </summary>
     public class ProcessDB : DbContext
     {
@@ -19,9 +20,12 @@ namespace Calnoren.Process.DataBase
 
         public ProcessDB()
         {
-            // EnsureCreated runs before migrations; on a database it just built, the migration
-            // history may be empty, so pending migrations can still be reported afterwards.
-            Database.EnsureCreated();
+            // EnsureCreated builds tables without migration history, so it runs only when the
+            // assembly holds no migrations; otherwise Migrate builds the schema.
+            if (!Database.GetMigrations().Any())
+            {
+                Database.EnsureCreated();
+            }
             if (Database.GetPendingMigrations().Any())
             {
                 Database.Migrate();
@@ -34,7 +38,10 @@ namespace Calnoren.Process.DataBase
         /// </summary>
         public ProcessDB(DbContextOptions option) : base(option)
         {
-            Database.EnsureCreated();
+            if (!Database.GetMigrations().Any())
+            {
+                Database.EnsureCreated();
+            }
             if (Database.GetPendingMigrations().Any())
             {
                 Database.Migrate();

@@ -1,4 +1,7 @@
 using Microsoft.Data.SqlClient;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using System;
 using System.IO;
 using System.Linq;
@@ -26,6 +29,14 @@ namespace Calnoren.Process.DataBase.Tests
         public override string ConnectDBName { get; set; } = "ProcessDB_Missing";
     }
 
+    [DbContext(typeof(ProcessDB))]
+    [Migration("20260101000000_Initial")]
+    public class InitialMigration : Migration
+    {
+        protected override void Up(MigrationBuilder migrationBuilder) => migrationBuilder.CreateTable("ALARM",
+            u => new { ID = u.Column<int>() }, constraints: u => u.PrimaryKey("PK_ALARM", v => v.ID));
+    }
+
     public class ProcessDBTests
     {
         public static ProcessDB Open(bool mySql) => mySql ? new MySqlProcessDB() : new ProcessDB();
@@ -50,6 +61,16 @@ namespace Calnoren.Process.DataBase.Tests
                 Assert.Equal(2, db.RUNEVENT.Single(u => u.STATION_CODE == station).EVENT_TYPE);
                 Assert.Equal("OK", db.PRODUCT.Single(u => u.STATION_CODE == station).RESULT);
             }
+        }
+
+        [Fact]
+        public void FirstContextOnEmptyDatabaseAppliesMigrations()
+        {
+            File.Delete("migrated.db");
+            var options = new DbContextOptionsBuilder().UseSqlite("Data Source=migrated.db",
+                u => u.MigrationsAssembly(typeof(InitialMigration).Assembly.GetName().Name)).Options;
+            using (var db = new ProcessDB(options))
+                Assert.Equal("20260101000000_Initial", db.Database.GetAppliedMigrations().Single());
         }
 
         [Fact]
