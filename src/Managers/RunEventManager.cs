@@ -57,7 +57,7 @@ namespace Calnoren.Process.DataBase.Managers
             // match.
             if (request.PageNum > 0 && request.PageSize > 0)
             {
-                return q.Skip((request.PageSize * (request.PageNum - 1))).Take(request.PageSize).ToList();
+                return q.Skip(request.PageSize * (request.PageNum - 1)).Take(request.PageSize).ToList();
             }
             return q.ToList();
         }
