@@ -22,7 +22,6 @@ namespace Calnoren.Process.DataBase.Managers
         /// </summary>
         public List<Model.ALARM> QueryAlarms(AlarmRequest request, ProcessDB context)
         {
-            var result = new List<Model.ALARM>();
             var q = context.ALARM.Where(u => true);
             if (request.StartTime is DateTime startTime)
             {
@@ -62,13 +61,12 @@ namespace Calnoren.Process.DataBase.Managers
             // value is zero or negative, every match is returned.
             if (request.PageSize > 0 && request.PageNum > 0)
             {
-                result = q.Skip(request.PageSize * (request.PageNum - 1)).Take(request.PageSize).ToList();
+                return q.Skip(request.PageSize * (request.PageNum - 1)).Take(request.PageSize).ToList();
             }
             else
             {
-                result = q.ToList();
+                return q.ToList();
             }
-            return result;
         }
     }
 
